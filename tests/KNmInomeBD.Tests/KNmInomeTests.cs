@@ -15,15 +15,15 @@ namespace KNmInomeBD.Tests
         private ServiceHost g_host;
         private KNmInome g_server = new KNmInome();
 
-        private int Conecta(string pClave, int pInactividad = 600)
+        private int Conecta(bool pInicia = true, int pInactividad = 600)
         {
             TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
             libre.Start();
             string puerto = ((IPEndPoint)libre.LocalEndpoint).Port.ToString();
             libre.Stop();
-            g_host = KNmInomeServer.KNmInomeServer.Inicia(puerto, "admin", pClave, pInactividad);
+            g_host = KNmInomeServer.KNmInomeServer.Inicia(puerto, "admin", "clave", pInactividad);
             g_server.Set_Appserver("localhost", puerto);
-            if (pClave == null)
+            if (!pInicia)
             {
                 return -1;
             }
@@ -41,7 +41,7 @@ namespace KNmInomeBD.Tests
         [Fact]
         public void ProgramLogin_DevuelveCeroYDatosConClaveBuena_YErrorConMala()
         {
-            Conecta("clave");
+            Conecta();
             object dataOut;
             string txtError;
             Assert.Equal(0, g_server.ProgramLogin(new object[] { "admin", "clave" }, out dataOut, out txtError));
@@ -53,7 +53,7 @@ namespace KNmInomeBD.Tests
         [Fact]
         public void AppServer_GuardaLeeYListaProveedor()
         {
-            Conecta("clave");
+            Conecta();
             int errorCount, recsOut;
             object ownerData = "", parametros = DBNull.Value;
             Assert.Equal(DBNull.Value, g_server.AS_ApplyUpdates("dspA", new byte[] { 1, 2 }, 0, out errorCount, ref ownerData));
@@ -68,7 +68,7 @@ namespace KNmInomeBD.Tests
         [Fact]
         public void Utilidades_DevuelvenLoDelServidor()
         {
-            Conecta("clave");
+            Conecta();
             object dataOut;
             string error;
             Assert.True((DateTime.Now - g_server.BuscarFechaServidor()).Duration().TotalMinutes < 1);
@@ -84,7 +84,7 @@ namespace KNmInomeBD.Tests
         [Fact]
         public void Proceso_ProcesarProgresoYConsultaEstado()
         {
-            Conecta("clave");
+            Conecta();
             object dataOut;
             string error;
             Assert.Equal(0, g_server.procesar(new object[] { "NM001", 7 }, out dataOut, out error));
@@ -97,7 +97,7 @@ namespace KNmInomeBD.Tests
         [Fact]
         public void InfoGeneral_GuardaYLee()
         {
-            Conecta("clave");
+            Conecta();
             object dataOut;
             string error;
             Assert.Equal(0, g_server.GuardaInfoGeneral(new object[] { "empresa", "01" }, out dataOut, out error));
@@ -109,7 +109,7 @@ namespace KNmInomeBD.Tests
         [Fact]
         public void SesionInactiva_SeReconectaEnDatos_YOtrasInformanInactividad()
         {
-            Assert.Equal(0, Conecta("clave", 1));
+            Assert.Equal(0, Conecta(true, 1));
             int errorCount, recsOut;
             object ownerData = "", parametros = "";
             g_server.AS_ApplyUpdates("dspB", "datos", 0, out errorCount, ref ownerData);
@@ -123,7 +123,7 @@ namespace KNmInomeBD.Tests
         [Fact]
         public void LlamadaSinSesion_LlegaComoCOMException()
         {
-            Conecta(null);
+            Conecta(false);
             COMException e = Assert.Throws<COMException>(() => g_server.BuscarFechaServidor());
             Assert.Equal("Sesion no iniciada", e.Message);
         }
@@ -131,7 +131,7 @@ namespace KNmInomeBD.Tests
         [Fact]
         public void LlamadaTrasDispose_Falla()
         {
-            Conecta("clave");
+            Conecta();
             g_server.Dispose();
             Assert.Throws<COMException>(() => g_server.BuscarFechaServidor());
         }
