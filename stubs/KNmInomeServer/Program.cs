@@ -28,7 +28,7 @@ namespace KNmInomeServer
             g_clave = pClave;
             g_inactividad = pInactividad;
             ServiceHost host = new ServiceHost(typeof(KNmInomeServer));
-            host.AddServiceEndpoint(typeof(IKNmInomeWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + pPuerto + "/IKNmInomeWCF");
+            host.AddServiceEndpoint(typeof(IKNmInomeWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + pPuerto + "/IKNmInomeWCF");
             host.Open();
             return host;
         }
