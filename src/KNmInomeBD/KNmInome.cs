@@ -17,8 +17,8 @@ namespace KNmInomeBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_Servidor;
+        private string g_Puerto;
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         #region IAppServer Members
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -647,7 +647,7 @@ namespace KNmInomeBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_Servidor, g_Puerto);
             int result = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             if (result == 1)
             {
@@ -655,11 +655,11 @@ namespace KNmInomeBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pServidor, string pPuerto)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
-            ServiceWrapper<IKNmInomeWCF> service = new ServiceWrapper<IKNmInomeWCF>(valueA, valueB);
+            this.g_Servidor = pServidor;
+            this.g_Puerto = pPuerto;
+            ServiceWrapper<IKNmInomeWCF> service = new ServiceWrapper<IKNmInomeWCF>(pServidor, pPuerto);
             com = service.Channel;
         }
 

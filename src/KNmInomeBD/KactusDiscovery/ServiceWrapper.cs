@@ -6,11 +6,10 @@ namespace KactusDiscovery
     {
         public T Channel;
 
-        // valueA: host del servidor de aplicaciones; valueB: su puerto.
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pServidor, string pPuerto)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + pServidor + ":" + pPuerto + "/" + typeof(T).Name));
             Channel = factory.CreateChannel();
         }
     }
