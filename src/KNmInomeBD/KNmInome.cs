@@ -93,7 +93,7 @@ namespace KNmInomeBD
             else
             {
                 _Params = new object[1];
-                _Params[0] = ((object)Params);
+                _Params[0] = Params;
             }
             try
             {
@@ -417,8 +417,7 @@ namespace KNmInomeBD
             try
             {
                 object[] _pDataIN = (object[])pDataIN;
-                int result = com.GenerarRMT(_pDataIN);
-                return result;
+                return com.GenerarRMT(_pDataIN);
             }
             catch (FaultException e)
             {
@@ -659,8 +658,7 @@ namespace KNmInomeBD
         {
             this.g_Servidor = pServidor;
             this.g_Puerto = pPuerto;
-            ServiceWrapper<IKNmInomeWCF> service = new ServiceWrapper<IKNmInomeWCF>(pServidor, pPuerto);
-            com = service.Channel;
+            com = new ServiceWrapper<IKNmInomeWCF>(pServidor, pPuerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -677,7 +675,7 @@ namespace KNmInomeBD
                 }
                 else
                 {
-                    ((ICommunicationObject)(IClientChannel)com).Close();
+                    ((IClientChannel)com).Close();
                 }
             }
         }
